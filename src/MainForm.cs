@@ -1593,7 +1593,7 @@ namespace EPMonForVOSv201
                 if (myTempPrg.Event_Cyclic(myTempPrgForm, myLanguage, myTexts[0, 1].Text, myTexts[0, 0].Text))
                 {
                     // ステータスFin
-                    if (myTempPrg.myStatus == TempPrgCtrlMode.STATUS.FIN)
+                    if (myTempPrg.myStatus == TempPrgCtrlMode.Stat.Stop)
                     {
                         myTempPrgForm.Hide();
                         MessageBox.Show(myLanguage.Get_label(Language.Tag.TempProgramFin), myLanguage.Get_label(Language.Tag.Information));

@@ -483,7 +483,7 @@ namespace EPMonForVOSv201
                 TbFile.Text = fileDialog.FileName;
                 myInit.TempFile = fileDialog.FileName;   //初期化ファイル変更
                 myParam.Read_File(fileDialog.FileName);
-                TbLoop.Text = myParam.LoopCnt.ToString();
+                TbLoop.Text = myParam.Get_LoopCnt().ToString();
                 Init_View();
                 ((MainForm)Owner).CtrlBtn[0, 2].myBtn.Text = myLang.Get_label(Language.Tag.Setting) + ":" + myParam.Get_SV(0);
             }

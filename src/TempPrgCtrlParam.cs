@@ -157,9 +157,9 @@ namespace EPMonForVOSv201
 
                 sw.WriteLine(ss);
             }
-            if (Lib.Is_ValueString(Loop))
+            if (Lib.Is_ValueString(loop))
             {
-                sw.WriteLine(Loop);
+                sw.WriteLine(loop);
             }
             else
             {
