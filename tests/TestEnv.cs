@@ -64,6 +64,7 @@ namespace EPMonForVOSv201
         internal StatusManeger Status { get { return Get<StatusManeger>("mySatus"); } }
         internal USBcommForm USB { get { return Get<USBcommForm>("myUSB"); } }
         internal TextBox Text(int group, int idx) { return Get<TextBox[,]>("myTexts")[group, idx]; }
+        internal ButtonWrap CtrlBtn(int j, int i) { return Main.CtrlBtn[j, i]; }
         internal ButtonWrap Setting(int j, int i) { return Get<ButtonWrap[,]>("SettingBtns")[j, i]; }
         internal string History { get { return Get<History_Form>("myHis_Form").myText.Text; } }
 
