@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace EPMonForVOSv201
+{
+    // Jobs 11 and 12: vacuum control, manual and program.
+    public class VcumCtrlTests
+    {
+        [Fact]
+        public void Manual_setting_run_update_hold_and_stop_send_their_commands()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                MainForm main = env.Start();
+                env.Connected();
+                env.CtrlBtn(1, 2).myBtn.PerformClick();
+                SettingVcumCtrlForm setting = env.Get<SettingVcumCtrlForm>("mySettingVcum");
+                TestEnv.Get<TextBox>(setting, "myTbSV").Text = "300";
+                TestEnv.Get<Button>(setting, "BtnSV").PerformClick();
+                Assert.Equal("300", env.Init.VcumSV);
+                Assert.Contains("Manual ( 300 )", main.myGroups[1].Text);
+                TestEnv.Get<Button>(setting, "BtnClose").PerformClick();
+                TestEnv.Pump(100);
+                Assert.True(env.CtrlBtn(1, 0).Get_Ena());
+
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                VcumNorCtrlForm form = env.Get<VcumNorCtrlForm>("myVcumNorForm");
+                Assert.True(form.Visible);
+                Assert.Equal(new[] { "EVCM:1:3000" }, env.Sent());
+
+                form.TbSV.Text = "250";
+                form.BtnUpdate.PerformClick();
+                Assert.Equal(new[] { "SSV2:2500" }, env.Sent());
+
+                env.Reply("GPV2:7004");
+                form.BtnHold.PerformClick();
+                Assert.Equal(new[] { "SSV2:7000" }, env.Sent());
+
+                form.BtnStop.PerformClick();
+                Assert.Equal(new[] { "EVCM:0" }, env.Sent());
+                Assert.Contains(",Vcum Stop", env.History);
+            }
+        }
+
+        [Fact]
+        public void Program_waits_for_temperature_sends_sv_with_time_and_steps_when_reached_and_timed_out()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "vcum.csv");
+                File.WriteAllLines(file, new[] { "40,300,1", "--,200,--" });
+                env.Start();
+                env.Init.VcumProgram = "true";
+                env.Get<VcumPrgCtrlParam>("myPvcParam").Read_File(file);
+                env.Connected();
+                VcumPrgCtrlMode mode = env.Get<VcumPrgCtrlMode>("myVcumPrg");
+                VcumPrgCtrlForm form = env.Get<VcumPrgCtrlForm>("myVcumPrgForm");
+
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Set_PV(env, "30.0", "1013", "");
+                env.Tick(mode, 5);
+                Assert.Empty(env.Sent());
+                Set_PV(env, "40.0", "1013", "");
+                env.Tick(mode);
+                Assert.Equal(new[] { "EVCM:1:3000:60" }, env.Sent());
+
+                env.Reply("GSTA:1", "GSV2:3000/5000");
+                Assert.Equal("SlopeSV: 500hPa", form.TbSVs.Text);
+                env.Tick(mode, 70);
+                Assert.Equal(VcumPrgCtrlMode.Stat.Run, mode.myStatus);
+                Set_PV(env, "40.0", "300", "300");
+                env.Tick(mode);
+                Assert.Equal(1, mode.myStep);
+
+                env.Tick(mode);
+                Assert.Equal(new[] { "SSV2:2000" }, env.Sent());
+                Set_PV(env, "40.0", "200", "200");
+                List<string> boxes = TestEnv.Close_MessageBoxes();
+                env.Tick(mode);
+                Assert.Equal(new[] { "EVCM:0" }, env.Sent());
+                Assert.Equal(new[] { "Information" }, boxes);
+                Assert.False(form.Visible);
+                Assert.Contains(",Vcum program stop", env.History);
+            }
+        }
+
+        private static void Set_PV(TestEnv env, string temp, string vcum, string sv)
+        {
+            env.Text(0, 0).Text = temp;
+            env.Text(1, 0).Text = vcum;
+            env.Text(1, 1).Text = sv;
+        }
+
+        [Fact]
+        public void Program_pause_restart_and_stop()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "vcum.csv");
+                File.WriteAllLines(file, new[] { "--,300,1" });
+                env.Start();
+                env.Init.VcumProgram = "true";
+                env.Get<VcumPrgCtrlParam>("myPvcParam").Read_File(file);
+                env.Connected();
+                VcumPrgCtrlMode mode = env.Get<VcumPrgCtrlMode>("myVcumPrg");
+                VcumPrgCtrlForm form = env.Get<VcumPrgCtrlForm>("myVcumPrgForm");
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                env.Tick(mode);
+                Assert.Equal(new[] { "EVCM:1:3000:60" }, env.Sent());
+
+                form.BtnPause.myBtn.PerformClick();
+                Assert.False(mode.myTimer.Enabled);
+                form.BtnPause.myBtn.PerformClick();
+                Assert.True(mode.myTimer.Enabled);
+                Assert.Contains(",Vcum Pause", env.History);
+                Assert.Contains(",Vcum Restart", env.History);
+
+                form.BtnStop.myBtn.PerformClick();
+                Assert.Equal(new[] { "EVCM:0" }, env.Sent());
+                Assert.Equal(StatusManeger.Controller.NONE, env.Status.myControl);
+            }
+        }
+
+        [Fact]
+        public void Setting_saves_and_reads_back_the_program_file()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "vcum.csv");
+                File.WriteAllLines(file, new[] { "40,300,1", "--,abc,--", "50" });
+                env.Start();
+                VcumPrgCtrlParam param = env.Get<VcumPrgCtrlParam>("myPvcParam");
+                param.Read_File(file);
+                Assert.Equal(2, param.LineCnt);
+                Assert.Equal(new[] { "--", "--", "--" }, new[] { param.Get_Temp(1), param.Get_SV(1), param.Get_Time(1) });
+
+                env.CtrlBtn(1, 2).myBtn.PerformClick();
+                SettingVcumCtrlForm setting = env.Get<SettingVcumCtrlForm>("mySettingVcum");
+                setting.myView.Rows[1].Cells[1].Value = "150";
+                param.Save_File(file, setting.myView);
+                param.Read_File(file);
+                Assert.Equal(new[] { "40.0,300,1", "--,150,0" }, File.ReadAllLines(file));
+                Assert.Equal("150", param.Get_SV(1));
+            }
+        }
+    }
+}
