@@ -28,7 +28,7 @@ namespace EPMonForVOSv201
             else
             {
                 readBuff = "";
-                HisWriter = File.CreateText(HisfileName);
+                HisWriter = new StreamWriter(HisfileName, false, enc);
             }
             HisFileOpen = true;
             LogFileOpen = false;

@@ -52,6 +52,10 @@ namespace EPMonForVOSv201
                     {
                         env.Start();
                         Assert.Equal(culture == "ja-JP" ? "終了" : "Exit", env.Get<Button[]>("myBtn")[1].Text);
+                        env.Connected();
+                        env.Main.Close();
+                        env.Start();
+                        Assert.Contains(culture == "ja-JP" ? ",接続" : ",Connect", env.History);
                     }
                 }
             }

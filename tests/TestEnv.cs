@@ -96,7 +96,7 @@ namespace EPMonForVOSv201
             for (int i = 0; i < times; i++) Call("Timer_Tick", timer, EventArgs.Empty);
         }
 
-        /// <summary>開いたメッセージボックスを閉じ、その題を返す</summary>
+        /// <summary>次に開くメッセージボックスを閉じ、その題を返す</summary>
         public static List<string> Close_MessageBoxes()
         {
             List<string> seen = new List<string>();
@@ -108,6 +108,7 @@ namespace EPMonForVOSv201
                     if (!form.GetType().Name.Contains("MessageBox")) continue;
                     seen.Add(form.Text);
                     form.Close();
+                    timer.Stop();
                     break;
                 }
             };
