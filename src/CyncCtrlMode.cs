@@ -320,6 +320,8 @@ namespace EPMonForVOSv201
                 myTimer.Stop();
                 myUSB.myFIFO.Set_Buff("EVCM:0");
                 myUSB.myFIFO.Set_Buff("ETMP:0");
+                CmdTempRun = false;
+                CmdVcumRun = false;
                 myStatus = Stat.Stop;
                 return true;
             }

@@ -71,6 +71,10 @@ namespace EPMonForVOSv201
                 Assert.True(env.CtrlBtn(2, 0).Get_Ena());
                 Assert.False(env.CtrlBtn(2, 0).Get_Act());
                 Assert.True(env.CtrlBtn(0, 0).Get_Ena());
+
+                // 終了後の再実行も開始指令から
+                env.CtrlBtn(2, 0).myBtn.PerformClick();
+                Assert.Equal(new[] { "ETMP:1:4000" }, env.Sent());
             }
         }
 
