@@ -335,6 +335,7 @@ namespace EPMonForVOSv201
                 if (myCounter <= 0)
                 {
                     Step_Next(myForm.myView, myForm.myCounterBox, myForm.myLoopBox);
+                    return true;
                 }
             }
 

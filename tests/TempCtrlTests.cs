@@ -100,6 +100,28 @@ namespace EPMonForVOSv201
         }
 
         [Fact]
+        public void Program_step_without_sv_only_waits_its_time_and_a_program_ending_on_one_finishes()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "temp.csv");
+                File.WriteAllLines(file, new[] { "--,1,Temp", "1" });
+                env.Start();
+                env.Init.TempProgram = "true";
+                env.Get<TempPrgCtrlParam>("myPtcParam").Read_File(file);
+                env.Connected();
+                TempPrgCtrlMode mode = env.Get<TempPrgCtrlMode>("myTempPrg");
+                env.CtrlBtn(0, 0).myBtn.PerformClick();
+                env.Tick(mode, 59);
+                List<string> boxes = TestEnv.Close_MessageBoxes();
+                env.Tick(mode);
+                Assert.Empty(env.Sent());
+                Assert.Equal(new[] { "Information" }, boxes);
+                Assert.Contains(",Temp program stop", env.History);
+            }
+        }
+
+        [Fact]
         public void Program_pause_stops_the_clock_and_stop_sends_ETMP_0()
         {
             using (TestEnv env = new TestEnv())

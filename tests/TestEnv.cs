@@ -22,6 +22,7 @@ namespace EPMonForVOSv201
         public string Dir;
         internal MainForm Main;
         private Process myOven;
+        private static Timer myBoxTimer;
 
         public TestEnv()
         {
@@ -100,7 +101,7 @@ namespace EPMonForVOSv201
         public static List<string> Close_MessageBoxes()
         {
             List<string> seen = new List<string>();
-            Timer timer = new Timer { Interval = 100 };
+            Timer timer = myBoxTimer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms)
@@ -163,6 +164,7 @@ namespace EPMonForVOSv201
         public void Dispose()
         {
             Stop_Oven();
+            myBoxTimer?.Stop();
             if (Main != null && !Main.IsDisposed) Main.Close();
             foreach (Form form in new List<Form>(Get_OpenForms())) form.Dispose();
             Environment.CurrentDirectory = Path.GetTempPath();
