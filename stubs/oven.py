@@ -125,21 +125,23 @@ def main():
     os.symlink(os.ttyname(slave), opts.link)
     print("oven stand-in on %s (%s)" % (opts.link, os.ttyname(slave)), flush=True)
 
-    inputs, buff, last = [master, sys.stdin], b"", time.time()
+    panel, inputs, buff, keys, last = sys.stdin.fileno(), [master, sys.stdin.fileno()], b"", b"", time.time()
     try:
         while True:
             ready = select.select(inputs, [], [], 0.1)[0]
             now = time.time()
             oven.step(now - last)
             last = now
-            if sys.stdin in ready:
-                line = sys.stdin.readline()
-                if not line or line.strip() == "quit":
-                    if line:
-                        break
-                    inputs.remove(sys.stdin)
-                else:
-                    oven.panel(line)
+            if panel in ready:
+                data = os.read(panel, 1024)
+                if not data:
+                    inputs.remove(panel)
+                keys += data
+                while b"\n" in keys:
+                    line, keys = keys.split(b"\n", 1)
+                    if line.strip() == b"quit":
+                        return
+                    oven.panel(line.decode(errors="replace"))
             if master in ready:
                 buff += os.read(master, 1024)
                 while b"\n" in buff:

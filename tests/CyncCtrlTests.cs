@@ -8,17 +8,6 @@ namespace EPMonForVOSv201
     // Job 13: the sync program.
     public class CyncCtrlTests
     {
-        private static TestEnv Start_With(string[] program)
-        {
-            TestEnv env = new TestEnv();
-            string file = Path.Combine(env.Dir, "cync.csv");
-            File.WriteAllLines(file, program);
-            env.Start();
-            env.Get<CyncCtrlParam>("myCyncParam").Read_File(file);
-            env.Connected();
-            return env;
-        }
-
         private static void Set_Val(TestEnv env, string sv1, string pv1, string sv2, string pv2)
         {
             env.Text(0, 1).Text = sv1;
@@ -30,7 +19,7 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_run_from_its_setting_window_steps_through_temperature_vacuum_both_and_time_steps()
         {
-            using (TestEnv env = Start_With(new[] { "40,--,--,Temp", "--,300,1,Vcum", "50,200,--,Temp&Vcum", "--,--,1,Temp" }))
+            using (TestEnv env = TestEnv.Start_Program("myCyncParam", new[] { "40,--,--,Temp", "--,300,1,Vcum", "50,200,--,Temp&Vcum", "--,--,1,Temp" }, init => { }))
             {
                 CyncCtrlMode mode = env.Get<CyncCtrlMode>("myCync");
                 env.CtrlBtn(2, 2).myBtn.PerformClick();
@@ -81,7 +70,7 @@ namespace EPMonForVOSv201
         [Fact]
         public void Run_from_the_main_window_pauses_restarts_and_stops_both_controls()
         {
-            using (TestEnv env = Start_With(new[] { "50,200,5,Temp&Vcum" }))
+            using (TestEnv env = TestEnv.Start_Program("myCyncParam", new[] { "50,200,5,Temp&Vcum" }, init => { }))
             {
                 CyncCtrlMode mode = env.Get<CyncCtrlMode>("myCync");
                 CyncCtrlForm form = env.Get<CyncCtrlForm>("myCyncForm");
@@ -103,7 +92,7 @@ namespace EPMonForVOSv201
         [Fact]
         public void A_stop_on_the_device_ends_the_program()
         {
-            using (TestEnv env = Start_With(new[] { "50,200,5,Temp&Vcum" }))
+            using (TestEnv env = TestEnv.Start_Program("myCyncParam", new[] { "50,200,5,Temp&Vcum" }, init => { }))
             {
                 env.CtrlBtn(2, 0).myBtn.PerformClick();
                 env.Sent();
@@ -119,7 +108,7 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_file_reading_fills_missing_fields_and_saving_writes_the_grid()
         {
-            using (TestEnv env = Start_With(new[] { "40,300,2,Vcum", "50,100,3,Fast", "60" }))
+            using (TestEnv env = TestEnv.Start_Program("myCyncParam", new[] { "40,300,2,Vcum", "50,100,3,Fast", "60" }, init => { }))
             {
                 CyncCtrlParam param = env.Get<CyncCtrlParam>("myCyncParam");
                 Assert.Equal(2, param.LineCnt);
@@ -132,7 +121,7 @@ namespace EPMonForVOSv201
                 Assert.Equal(0, param.LineCnt);
                 Assert.Equal(new[] { "40.0", "--", "--" }, new[] { param.Get_SV1(0), param.Get_SV2(0), param.Get_Time(0) });
 
-                param.Read_File(Path.Combine(env.Dir, "cync.csv"));
+                param.Read_File(Path.Combine(env.Dir, "program.csv"));
                 env.CtrlBtn(2, 2).myBtn.PerformClick();
                 SettingCyncCtrlForm setting = env.Get<SettingCyncCtrlForm>("mySettingCync");
                 param.Save_File(file, TestEnv.Get<DataGridView>(setting, "myView"));

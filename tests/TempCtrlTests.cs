@@ -49,15 +49,8 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_steps_through_each_loop_waits_for_a_settled_temperature_and_finishes()
         {
-            using (TestEnv env = new TestEnv())
+            using (TestEnv env = TestEnv.Start_Program("myPtcParam", new[] { "50,1,Time", "60,1,Temp", "2" }, init => init.TempProgram = "true"))
             {
-                string file = Path.Combine(env.Dir, "temp.csv");
-                File.WriteAllLines(file, new[] { "50,1,Time", "60,1,Temp", "2" });
-                env.Start();
-                env.Init.TempProgram = "true";
-                TempPrgCtrlParam param = env.Get<TempPrgCtrlParam>("myPtcParam");
-                param.Read_File(file);
-                env.Connected();
                 TempPrgCtrlMode mode = env.Get<TempPrgCtrlMode>("myTempPrg");
 
                 env.CtrlBtn(0, 0).myBtn.PerformClick();
@@ -102,14 +95,8 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_step_without_sv_only_waits_its_time_and_a_program_ending_on_one_finishes()
         {
-            using (TestEnv env = new TestEnv())
+            using (TestEnv env = TestEnv.Start_Program("myPtcParam", new[] { "--,1,Temp", "1" }, init => init.TempProgram = "true"))
             {
-                string file = Path.Combine(env.Dir, "temp.csv");
-                File.WriteAllLines(file, new[] { "--,1,Temp", "1" });
-                env.Start();
-                env.Init.TempProgram = "true";
-                env.Get<TempPrgCtrlParam>("myPtcParam").Read_File(file);
-                env.Connected();
                 TempPrgCtrlMode mode = env.Get<TempPrgCtrlMode>("myTempPrg");
                 env.CtrlBtn(0, 0).myBtn.PerformClick();
                 env.Tick(mode, 59);

@@ -46,6 +46,20 @@ namespace EPMonForVOSv201
             return Main;
         }
 
+        /// <summary>プログラムファイルを書いて起動し、パラメータに読み込んで接続した状態</summary>
+        internal static TestEnv Start_Program(string param, string[] program, Action<InitialFile> mode)
+        {
+            TestEnv env = new TestEnv();
+            string file = Path.Combine(env.Dir, "program.csv");
+            File.WriteAllLines(file, program);
+            env.Start();
+            mode(env.Init);
+            object obj = env.Get<object>(param);
+            obj.GetType().GetMethod("Read_File").Invoke(obj, new object[] { file });
+            env.Connected();
+            return env;
+        }
+
         public static T Get<T>(object obj, string name)
         {
             return (T)obj.GetType().GetField(name, All).GetValue(obj);

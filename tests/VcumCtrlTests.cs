@@ -47,14 +47,8 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_waits_for_temperature_sends_sv_with_time_and_steps_when_reached_and_timed_out()
         {
-            using (TestEnv env = new TestEnv())
+            using (TestEnv env = TestEnv.Start_Program("myPvcParam", new[] { "40,300,1", "--,200,--" }, init => init.VcumProgram = "true"))
             {
-                string file = Path.Combine(env.Dir, "vcum.csv");
-                File.WriteAllLines(file, new[] { "40,300,1", "--,200,--" });
-                env.Start();
-                env.Init.VcumProgram = "true";
-                env.Get<VcumPrgCtrlParam>("myPvcParam").Read_File(file);
-                env.Connected();
                 VcumPrgCtrlMode mode = env.Get<VcumPrgCtrlMode>("myVcumPrg");
                 VcumPrgCtrlForm form = env.Get<VcumPrgCtrlForm>("myVcumPrgForm");
 
@@ -96,14 +90,8 @@ namespace EPMonForVOSv201
         [Fact]
         public void Program_pause_restart_and_stop()
         {
-            using (TestEnv env = new TestEnv())
+            using (TestEnv env = TestEnv.Start_Program("myPvcParam", new[] { "--,300,1" }, init => init.VcumProgram = "true"))
             {
-                string file = Path.Combine(env.Dir, "vcum.csv");
-                File.WriteAllLines(file, new[] { "--,300,1" });
-                env.Start();
-                env.Init.VcumProgram = "true";
-                env.Get<VcumPrgCtrlParam>("myPvcParam").Read_File(file);
-                env.Connected();
                 VcumPrgCtrlMode mode = env.Get<VcumPrgCtrlMode>("myVcumPrg");
                 VcumPrgCtrlForm form = env.Get<VcumPrgCtrlForm>("myVcumPrgForm");
                 env.CtrlBtn(1, 0).myBtn.PerformClick();
