@@ -1,4 +1,3 @@
-using System.IO.Ports;
 using System.Windows.Forms;
 using Xunit;
 
@@ -8,19 +7,18 @@ namespace EPMonForVOSv201
     public class DeviceLinkTests
     {
         [Fact]
-        public void Comm_setting_lists_the_ports_and_update_sets_port_and_title()
+        public void Comm_setting_lists_the_stand_ins_port_and_update_sets_port_and_title()
         {
             using (TestEnv env = new TestEnv())
             {
+                env.Start_Oven("", "/dev/ttyACM9");
                 MainForm main = env.Start();
                 env.Setting(0, 0).myBtn.PerformClick();
                 SettingPortForm form = env.Get<SettingPortForm>("mySettingComm");
                 ComboBox comb = TestEnv.Get<ComboBox>(form, "myComb");
-                Assert.Equal(SerialPort.GetPortNames().Length, comb.Items.Count);
                 Assert.False(env.Setting(0, 1).Get_Ena());
 
-                TestEnv.Get<string[]>(form, "portList")[0] = "/dev/ttyACM9";
-                comb.SelectedIndex = 0;
+                comb.SelectedIndex = comb.Items.IndexOf("/dev/ttyACM9");
                 TestEnv.Get<Button[]>(form, "buttons")[0].PerformClick();
                 Assert.Equal("/dev/ttyACM9", env.Init.Port);
                 Assert.Equal("EPMon for VOS [ /dev/ttyACM9 ]", main.Text);

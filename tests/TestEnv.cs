@@ -149,9 +149,9 @@ namespace EPMonForVOSv201
         }
 
         /// <summary>装置のスタンドインを起動（戻り値はポート名）</summary>
-        public string Start_Oven(string args = "")
+        public string Start_Oven(string args = "", string link = null)
         {
-            string link = Path.Combine(Dir, "ttyOVEN");
+            link = link ?? Path.Combine(Dir, "ttyOVEN");
             ProcessStartInfo info = new ProcessStartInfo("python3",
                 "\"" + Path.Combine(Root, "stubs", "oven.py") + "\" --link \"" + link + "\" " + args);
             info.UseShellExecute = false;
@@ -171,8 +171,9 @@ namespace EPMonForVOSv201
 
         public void Stop_Oven()
         {
-            if (myOven != null && !myOven.HasExited) myOven.Kill();
-            myOven?.WaitForExit();
+            if (myOven == null || myOven.HasExited) return;
+            Panel("quit");
+            if (!myOven.WaitForExit(5000)) myOven.Kill();
         }
 
         public void Dispose()
