@@ -23,6 +23,7 @@ namespace EPMonForVOSv201
             myText.ReadOnly = true;
             myText.ScrollBars = ScrollBars.Vertical;
             myText.Dock = DockStyle.Fill;
+            myText.TabStop = false;     // 表示時に全選択しない
             myText.Text = history.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             Controls.Add(myText);
 
