@@ -32,21 +32,20 @@ namespace EPMonForVOSv201
             myLab.Text = "EPMon for VOS" + Environment.NewLine + version;
             Controls.Add(myLab);
 
-            BtnHistory = new Button();
-            BtnHistory.Location = new Point(20, 80);
-            BtnHistory.Size = new Size(110, 30);
-            BtnHistory.Font = new Font(myLang.Get_font(), 10, FontStyle.Bold);
-            BtnHistory.Text = myLang.Get_label(Language.Tag.History);
-            BtnHistory.Click += new EventHandler(Btn_Click);
-            Controls.Add(BtnHistory);
+            BtnHistory = Add_Button(myLang, Language.Tag.History, 20);
+            BtnClose = Add_Button(myLang, Language.Tag.Close, 150);
+        }
 
-            BtnClose = new Button();
-            BtnClose.Location = new Point(150, 80);
-            BtnClose.Size = new Size(110, 30);
-            BtnClose.Font = new Font(myLang.Get_font(), 10, FontStyle.Bold);
-            BtnClose.Text = myLang.Get_label(Language.Tag.Close);
-            BtnClose.Click += new EventHandler(Btn_Click);
-            Controls.Add(BtnClose);
+        private Button Add_Button(Language myLang, Language.Tag tag, int xpos)
+        {
+            Button btn = new Button();
+            btn.Location = new Point(xpos, 80);
+            btn.Size = new Size(110, 30);
+            btn.Font = new Font(myLang.Get_font(), 10, FontStyle.Bold);
+            btn.Text = myLang.Get_label(tag);
+            btn.Click += new EventHandler(Btn_Click);
+            Controls.Add(btn);
+            return btn;
         }
 
         private void Btn_Click(object sender, EventArgs e)
