@@ -405,7 +405,7 @@ namespace EPMonForVOSv201
                 }
                 if (CmdVcumRun)
                 {   // Vcumも指令したなら
-                    flag = (val & 0x0001) == 0;	// 流量計制御終了を検知
+                    flag |= (val & 0x0001) == 0;	// 流量計制御終了を検知
                 }
             }
 

@@ -1908,6 +1908,7 @@ namespace EPMonForVOSv201
                         if(myVcumNor.Run_Stop(false, myUSB))
                         {
                             recordMsg = myLanguage.Get_label(Language.Tag.ForcedVcumStop);
+                            myVcumNorForm.Hide();
                         }
                     }
 

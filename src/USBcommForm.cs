@@ -65,6 +65,7 @@ namespace EPMonForVOSv201
             {
                 myPort = new SerialPort(myPortName, 9600, Parity.None, 8, StopBits.One);
                 myPort.Open();
+                myPort.DiscardInBuffer();   // 閉じている間に届いた応答を捨てる
             }
             catch (Exception e)
             {
@@ -156,15 +157,11 @@ namespace EPMonForVOSv201
         private void Send_Next()
         {
             string cmd = myFIFO.Get_Buff();
-            while (cmd == null)
+            if (cmd == null)
             {
-                string poll = PollCmd[myPoll];
+                cmd = PollCmd[myPoll];
                 myPoll = (myPoll + 1) % PollCmd.Length;
                 if (myPoll == 0) myLoop++;
-                // SVはコントロール中のみ
-                if (poll.Equals("GSV1") && (myCmdVal & 2) == 0) continue;
-                if (poll.Equals("GSV2") && (myCmdVal & 1) == 0) continue;
-                cmd = poll;
             }
             myPort.Write(cmd + "\r\n");
             Add_Traffic(">> " + cmd);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -94,14 +95,19 @@ namespace EPMonForVOSv201
         {
             using (TestEnv env = TestEnv.Start_Program("myCyncParam", new[] { "50,200,5,Temp&Vcum" }, init => { }))
             {
-                env.CtrlBtn(2, 0).myBtn.PerformClick();
-                env.Sent();
-                env.Reply("GSTA:3", "GSTA:1");
-                Assert.True(env.Get<CyncCtrlMode>("myCync").Active);
-                env.Reply("GSTA:0");
-                Assert.False(env.Get<CyncCtrlMode>("myCync").Active);
-                Assert.Contains(",CyncCtrlForcedStop", env.History);
-                Assert.Empty(env.Sent());
+                // 指令した温度、真空のどちらが装置で止まっても終了
+                foreach (string stop in new[] { "GSTA:1", "GSTA:2" })
+                {
+                    env.CtrlBtn(2, 0).myBtn.PerformClick();
+                    env.Sent();
+                    env.Reply("GSTA:3", "GSTA:3");
+                    Assert.True(env.Get<CyncCtrlMode>("myCync").Active);
+                    env.Reply(stop);
+                    Assert.False(env.Get<CyncCtrlMode>("myCync").Active);
+                    Assert.Empty(env.Sent());
+                    env.Reply("GSTA:0");
+                }
+                Assert.Equal(2, env.History.Split('\n').Count(l => l.Contains(",CyncCtrlForcedStop")));
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -48,9 +49,18 @@ namespace EPMonForVOSv201
                 Assert.False(env.Status.Connect);
                 Assert.Contains(",Disconnected", env.History);
                 Assert.Equal("", env.Text(0, 0).Text);
+                TestEnv.Pump(100);
 
                 env.Setting(0, 1).myBtn.PerformClick();
                 Assert.True(TestEnv.Pump(() => env.Text(0, 0).Text == "25.0", 5000));
+                // 再接続後も応答はそのコマンドの直後
+                string[] lines = TestEnv.Get<ListBox>(env.USB, "myTraffic").Items.Cast<string>().ToArray();
+                for (int i = 1; i < lines.Length; i++)
+                    if (lines[i].StartsWith("<< ")) Assert.StartsWith(">> " + lines[i].Substring(3, 4), lines[i - 1]);
+
+                // 温度コントロールの指令が装置に届き、装置のSVが表示される
+                env.CtrlBtn(0, 0).myBtn.PerformClick();
+                Assert.True(TestEnv.Pump(() => env.Text(0, 1).Text == "40.0" && env.Status.Get_Now_Status().Contains("Temp:ON"), 5000));
                 env.Stop_Oven();
                 Assert.True(TestEnv.Pump(() => !env.Status.Connect, 5000));
                 Assert.Contains(",CommFail", env.History);

@@ -45,6 +45,37 @@ namespace EPMonForVOSv201
         }
 
         [Fact]
+        public void Manual_stop_clears_the_device_sv_and_a_stop_on_the_device_closes_the_manual_window()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string port = env.Start_Oven();
+                env.Start();
+                env.Init.Port = port;
+                env.Setting(0, 1).myBtn.PerformClick();
+                VcumNorCtrlForm form = env.Get<VcumNorCtrlForm>("myVcumNorForm");
+
+                // 装置のSVの応答の直後に停止
+                bool stop = true;
+                env.USB.StatMsg += (s, e) =>
+                {
+                    if (stop && form.Visible && env.USB.Get_RcvBuff().StartsWith("GSV2:5000")) form.BtnStop.PerformClick();
+                };
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Assert.True(TestEnv.Pump(() => env.History.Contains(",Vcum Stop"), 5000));
+                Assert.True(TestEnv.Pump(() => env.Text(1, 1).Text == "" && env.Get<string[]>("SV")[1] == "--", 3000));
+
+                stop = false;
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Assert.True(TestEnv.Pump(() => env.Text(1, 1).Text == "500", 5000));
+                env.Panel("vcum off");
+                Assert.True(TestEnv.Pump(() => env.History.Contains(",ForcedVcumStop"), 5000));
+                Assert.False(form.Visible);
+                Assert.True(env.CtrlBtn(1, 2).Get_Ena());
+            }
+        }
+
+        [Fact]
         public void Program_waits_for_temperature_sends_sv_with_time_and_steps_when_reached_and_timed_out()
         {
             using (TestEnv env = TestEnv.Start_Program("myPvcParam", new[] { "40,300,1", "--,200,--" }, init => init.VcumProgram = "true"))
