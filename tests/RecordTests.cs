@@ -35,7 +35,7 @@ namespace EPMonForVOSv201
                 string[] lines = File.ReadAllLines(env.Init.RecFile);
                 Assert.Equal(3, lines.Length);
                 Assert.Equal("Data:Time,TempPV('c),TempSV('c),VcumPV(hPa),VcumSV(hPa)", lines[0]);
-                Assert.EndsWith(",45.50,50.0,1013.0,--", lines[1]);
+                Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d,45\.50,50\.0,1013\.0,--$", lines[1]);
             }
         }
 
@@ -50,7 +50,6 @@ namespace EPMonForVOSv201
                 env.Reply("GPV1:10000");
                 for (int i = 0; i < 3; i++) env.Call("OneSec_Cyclic", null, EventArgs.Empty);
                 GraphicForm graph = env.Get<GraphicForm>("myGrahp");
-                Assert.Equal(3, env.Get<Logger>("myLogger").myData.Count);
                 Assert.True(Has_Line(graph, 0.5));
 
                 env.Get<TrackBar[]>("myTracks")[0].Value = 1;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 1, 17, 18: start and exit, language, sleep prevention.
+    // Jobs 1, 17, 18: start and exit, language, sleep prevention (Windows only; every Start() calls it).
     public class StartTests
     {
         [Fact]
@@ -63,12 +63,6 @@ namespace EPMonForVOSv201
             {
                 Thread.CurrentThread.CurrentCulture = before;
             }
-        }
-
-        [Fact]
-        public void Sleep_prevention_does_nothing_where_there_is_no_kernel32()
-        {
-            Win32ApiExecutionState.PreventSleep();
         }
     }
 }
