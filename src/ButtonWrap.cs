@@ -60,8 +60,8 @@ namespace EPMonForVOSv201
             }
             else
             {
-                myBtn.ForeColor = colorDis;
-                myBtn.BackColor = colorTextDis;
+                myBtn.ForeColor = colorTextDis;
+                myBtn.BackColor = colorDis;
                 if (my_Act)
                 {
                     myBtn.Text = strAct;

@@ -104,7 +104,15 @@ namespace EPMonForVOSv201
             StreamWriter sw;
             if (Lib.Is_FileExits(myInit.CyncFile))
             {
-                sw = new StreamWriter(file_name, false, sjisEnc);
+                try
+                {
+                    sw = new StreamWriter(file_name, false, sjisEnc);
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(e.Message);
+                    return;
+                }
             }
             else
             {
@@ -310,7 +318,7 @@ namespace EPMonForVOSv201
             BtnClosed.myBtn.Click += new EventHandler(this.Btn_Click);
             this.Controls.Add(BtnClosed.myBtn);
 
-            int mySec = Lib.Get_Val(myCync.Get_Time(myCync.myStep));
+            int mySec = Lib.Get_MinToSec(myCync.Get_Time(myCync.myStep));
             CounterBox.Text = Lib.Sec_to_hhmmss(mySec);
 
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.UpDate_Form);

@@ -92,8 +92,7 @@ namespace EPMonForVOSv201
         {
             PassedTime++;
             int sec = PassedTime;
-            TimeSpan span = new TimeSpan(0, 0, sec);
-            string str = span.ToString(@"hh\:mm\:ss");
+            string str = Lib.Sec_to_hhmmss(sec);
             myForm.Text = myLang.Get_label(Language.Tag.CyncControl) + "  [ " + str + " ] ";
         }
 

@@ -1575,8 +1575,7 @@ namespace EPMonForVOSv201
                 myTempNor.PassedTime += 1;
                 int tt = myTempNor.PassedTime;
 
-                TimeSpan t = new TimeSpan(0, 0, tt);
-                string s = t.ToString(@"hh\:mm\:ss");
+                string s = Lib.Sec_to_hhmmss(tt);
 
                 myTempNorForm.Text = myLanguage.Get_label(Language.Tag.NormalTemp) + "  [ " + s + " ] ";
                 myTempNor.Run_Cyclic(myTexts[0, 1], myTempNorForm.myTbSV, myUSB);
@@ -1611,10 +1610,9 @@ namespace EPMonForVOSv201
                 myVcumNor.PassedTime += 1;
                 int tt = myVcumNor.PassedTime;
 
-                TimeSpan t = new TimeSpan(0, 0, tt);
-                string s = t.ToString(@"hh\:mm\:ss");
+                string s = Lib.Sec_to_hhmmss(tt);
 
-                myVcumNorForm.Text = myLanguage.Get_label(Language.Tag.NormalTemp) + "  [ " + s + " ] ";
+                myVcumNorForm.Text = myLanguage.Get_label(Language.Tag.ManualVcum) + "  [ " + s + " ] ";
                 myVcumNor.Run_Cyclic(myTexts[1, 1], myVcumNorForm.TbSV, myUSB);
                 return;
             }
@@ -1838,8 +1836,7 @@ namespace EPMonForVOSv201
                 }
                 else
                 {
-                    CtrlBtn[1, 0].Set_Ena(true);
-                    CtrlBtn[2, 0].Set_Ena(true);
+                    Refine_Button();
                     recordMsg = myLanguage.Get_label(Language.Tag.StopLeak);
                 }
                 Recording_Text(recordMsg);
@@ -1944,7 +1941,7 @@ namespace EPMonForVOSv201
 
             // 制御有り
             myTexts[0, 1].Text = (mySatus.TempCtrl) ? Val : "";
-            SV[0] = (mySatus.TempCtrl) ? Val : "";
+            SV[0] = (mySatus.TempCtrl) ? Val : "--";
         }
 
         /// <summary>

@@ -64,9 +64,8 @@ namespace EPMonForVOSv201
         public string Get_Counter()
         {
             int sec = Counter;
-            TimeSpan tgap = new TimeSpan(0, 0, sec);
 
-            return tgap.ToString("hh\\:mm\\:ss");
+            return Lib.Sec_to_hhmmss(sec);
         }
     }
 }

@@ -242,6 +242,7 @@ namespace EPMonForVOSv201
 
                 Init_View();
             }
+            dlg.Dispose();
         }
 
         private void Save_Program()
@@ -265,6 +266,7 @@ namespace EPMonForVOSv201
                 myParam.Set_Param(myView);
                 Update_View();
             }
+            dlg.Dispose();
         }
 
         private void Btn_Clic(object sender, EventArgs e)
@@ -289,7 +291,7 @@ namespace EPMonForVOSv201
 
             if (sender.Equals(BtnView[0].myBtn))
             {
-                if (BtnView[0].Get_Ena())
+                if (BtnView[0].Get_Ena() && myView.CurrentCell != null)
                 {
                     myView.Rows.Insert(myView.CurrentCell.RowIndex, 1);
                 }

@@ -83,7 +83,7 @@ namespace EPMonForVOSv201
         {
             if (sender.Equals(buttons[0]))
             {
-                if (portList.Length != 0)
+                if (portList.Length != 0 && myComb.SelectedIndex >= 0)
                 {
                     iniFile.Port = portList[myComb.SelectedIndex];
                     Owner.Text = "EPMon for VOS [ " + iniFile.Port + " ]";

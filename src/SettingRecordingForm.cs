@@ -125,6 +125,7 @@ namespace EPMonForVOSv201
                     textBox.Text = dlg.FileName;
                     iniFile.RecFile = dlg.FileName;
                 }
+                dlg.Dispose();
             }
             else if (sender.Equals(buttons[0]))
             {

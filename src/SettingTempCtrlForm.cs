@@ -379,7 +379,7 @@ namespace EPMonForVOSv201
 
             if (sender.Equals(BtnView[0].myBtn))
             {
-                if (BtnView[0].Get_Ena())
+                if (BtnView[0].Get_Ena() && myView.CurrentCell != null)
                 {
                     myView.Rows.Insert(myView.CurrentCell.RowIndex, 1);
                 }
@@ -487,6 +487,7 @@ namespace EPMonForVOSv201
                 Init_View();
                 ((MainForm)Owner).CtrlBtn[0, 2].myBtn.Text = myLang.Get_label(Language.Tag.Setting) + ":" + myParam.Get_SV(0);
             }
+            fileDialog.Dispose();
 
         }
 
@@ -519,6 +520,7 @@ namespace EPMonForVOSv201
                 myParam.Set_Param(myView, TbLoop.Text);
                 Update_View();
             }
+            fileDialog.Dispose();
 
         }
 

@@ -187,7 +187,7 @@ namespace EPMonForVOSv201
             }
             else if (sender.Equals(BtnView[0]))
             {
-                myView.Rows.Insert(myView.CurrentCell.RowIndex, 1);
+                if (myView.CurrentCell != null) myView.Rows.Insert(myView.CurrentCell.RowIndex, 1);
             }
             else if (sender.Equals(BtnView[1]))
             {
@@ -228,6 +228,7 @@ namespace EPMonForVOSv201
                 myParam.Read_File(fileDialog.FileName);
                 Init_View();
             }
+            fileDialog.Dispose();
         }
 
         //プログラムファイルの保存
@@ -245,6 +246,7 @@ namespace EPMonForVOSv201
                 myParam.Set_Param(myView);
                 Init_View();
             }
+            fileDialog.Dispose();
         }
     }
 }

@@ -135,7 +135,7 @@ namespace EPMonForVOSv201
             if (!Lib.Get_Val(sSV, out float sv)) return;
 
 
-            if (!rSV.Equals(sSV))
+            if (rv != sv)
             {
                 myUSB.myFIFO.Set_Buff("SSV1:" + mySV.ToString());
             }

@@ -132,7 +132,15 @@ namespace EPMonForVOSv201
             if (Lib.Is_FileExits(file_name))
             {
                 //上書き
-                sw = new StreamWriter(file_name, false, enc);
+                try
+                {
+                    sw = new StreamWriter(file_name, false, enc);
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(e.Message);
+                    return;
+                }
             }
             else
             {

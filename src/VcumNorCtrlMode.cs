@@ -64,7 +64,7 @@ namespace EPMonForVOSv201
             {
                 myStatM.myControl = StatusManeger.Controller.Vacum;
             }
-            if ( int.TryParse(myInit.VcumSV, out int val) )
+            if ( int.TryParse(Lib.Get_StringValue(myInit.VcumSV), out int val) )
             {
                 mySV = val * 10;
                 myUSB.myFIFO.Set_Buff("EVCM:1:" + mySV.ToString() );

@@ -130,8 +130,7 @@ namespace EPMonForVOSv201
         {
             this.PassedTime++;
             int pp = this.PassedTime;
-            TimeSpan ts = new TimeSpan(0, 0, pp);
-            string vs = ts.ToString(@"hh\:mm\:ss");
+            string vs = Lib.Sec_to_hhmmss(pp);
             myForm.Text = myLang.Get_label(Language.Tag.ProgramVcum) + "  [ " + vs + " ] ";
         }
 

@@ -132,6 +132,20 @@ namespace EPMonForVOSv201
                 SettingCyncCtrlForm setting = env.Get<SettingCyncCtrlForm>("mySettingCync");
                 param.Save_File(file, TestEnv.Get<DataGridView>(setting, "myView"));
                 Assert.Equal(new[] { "40.0,300,2,Vcum", "50.0,100,3,Temp" }, File.ReadAllLines(file));
+
+                // 他で開かれていて書けないファイルへの上書き
+                List<string> boxes = TestEnv.Close_MessageBoxes();
+                env.Init.CyncFile = file;
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    param.Save_File(file, TestEnv.Get<DataGridView>(setting, "myView"));
+                }
+                Assert.Single(boxes);
+
+                // 行の選択が無いままの挿入
+                TestEnv.Get<ButtonWrap[]>(setting, "BtnView")[2].myBtn.PerformClick();
+                TestEnv.Get<ButtonWrap[]>(setting, "BtnView")[0].myBtn.PerformClick();
+                Assert.Single(TestEnv.Get<DataGridView>(setting, "myView").Rows);
             }
         }
     }

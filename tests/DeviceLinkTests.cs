@@ -24,6 +24,12 @@ namespace EPMonForVOSv201
                 Assert.Equal("/dev/ttyACM9", env.Init.Port);
                 Assert.Equal("EPMon for VOS [ /dev/ttyACM9 ]", main.Text);
 
+                // 一覧に無いポート名の入力（一覧の選択は外れる）
+                comb.SelectedIndex = -1;
+                comb.Text = "COM9";
+                TestEnv.Get<Button[]>(form, "buttons")[0].PerformClick();
+                Assert.Equal("/dev/ttyACM9", env.Init.Port);
+
                 TestEnv.Get<Button[]>(form, "buttons")[1].PerformClick();
                 TestEnv.Pump(100);
                 Assert.True(env.Setting(0, 0).Get_Ena());

@@ -154,6 +154,21 @@ namespace EPMonForVOSv201
                 param.Save_File(file, setting.myView, "3");
                 Assert.Equal(new[] { "50.0,1,Time", "--,1,Temp", "3" }, File.ReadAllLines(file));
 
+                // 他で開かれていて書けないファイルへの上書き
+                List<string> boxes = TestEnv.Close_MessageBoxes();
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    param.Save_File(file, setting.myView, "4");
+                }
+                Assert.Single(boxes);
+
+                // 行の選択が無いままの挿入
+                env.Init.TempFile = file;
+                TestEnv.Get<ComboBox>(setting, "myComb").SelectedIndex = 1;
+                TestEnv.Get<ButtonWrap[]>(setting, "BtnView")[2].myBtn.PerformClick();
+                TestEnv.Get<ButtonWrap[]>(setting, "BtnView")[0].myBtn.PerformClick();
+                Assert.Single(setting.myView.Rows);
+
                 param.Read_File(Path.Combine(env.Dir, "none.csv"));
                 Assert.Equal(1, param.LineCnt);
                 Assert.Equal("", env.Init.TempFile);

@@ -41,6 +41,11 @@ namespace EPMonForVOSv201
                 form.BtnStop.PerformClick();
                 Assert.Equal(new[] { "EVCM:0" }, env.Sent());
                 Assert.Contains(",Vcum Stop", env.History);
+
+                // 設定ファイルの小数のSV
+                env.Init.VcumSV = "250.4";
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Assert.Equal(new[] { "EVCM:1:2500" }, env.Sent());
             }
         }
 
@@ -162,6 +167,20 @@ namespace EPMonForVOSv201
                 param.Read_File(file);
                 Assert.Equal(new[] { "40.0,300,1", "--,150,0" }, File.ReadAllLines(file));
                 Assert.Equal("150", param.Get_SV(1));
+
+                // 他で開かれていて書けないファイルへの上書き
+                List<string> boxes = TestEnv.Close_MessageBoxes();
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    param.Save_File(file, setting.myView);
+                }
+                Assert.Single(boxes);
+
+                // 行の選択が無いままの挿入
+                TestEnv.Get<ComboBox>(setting, "myComb").SelectedIndex = 1;
+                TestEnv.Get<Button[]>(setting, "BtnView")[2].PerformClick();
+                TestEnv.Get<Button[]>(setting, "BtnView")[0].PerformClick();
+                Assert.Single(setting.myView.Rows);
             }
         }
     }
