@@ -6,7 +6,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Job 13: the sync program.
+    // The sync program.
     public class CyncCtrlTests
     {
         private static void Set_Val(TestEnv env, string sv1, string pv1, string sv2, string pv2)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 2 to 8: port setting, connect/disconnect, live monitoring, errors, leak, front panel, option.
+    // Port setting, connect/disconnect, live monitoring, errors, leak, front panel, option.
     public class DeviceLinkTests
     {
         [Fact]

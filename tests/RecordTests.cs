@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 14, 15, 16: recording, graph, history and information.
+    // Recording, graph, history and information.
     public class RecordTests
     {
         [Fact]

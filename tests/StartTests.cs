@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 1, 17, 18: start and exit, language, sleep prevention (Windows only; every Start() calls it).
+    // Start and exit, language, sleep prevention (Windows only; every Start() calls it).
     public class StartTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 9 and 10: temperature control, normal and program.
+    // Temperature control, normal and program.
     public class TempCtrlTests
     {
         [Fact]

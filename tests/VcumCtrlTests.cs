@@ -5,7 +5,7 @@ using Xunit;
 
 namespace EPMonForVOSv201
 {
-    // Jobs 11 and 12: vacuum control, manual and program.
+    // Vacuum control, manual and program.
     public class VcumCtrlTests
     {
         [Fact]
