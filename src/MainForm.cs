@@ -774,7 +774,7 @@ namespace EPMonForVOSv201
             {
                 int val = myTracks[1].Value;
                 int scl = Lib.Get_VcumScl(val);
-                myTexts[1, 2].Text = ((float)scl / 100f).ToString();
+                myTexts[1, 2].Text = (scl / 100f).ToString();
                 myInit.VcumScale = val.ToString();
                 myGrahp.myVcum.Change_Scal(scl);
                 myGrahp.myVcum.myPanel.Refresh();

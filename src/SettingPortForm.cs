@@ -27,7 +27,7 @@ namespace EPMonForVOSv201
 
             //Label
             Label LocLabel = new Label();
-            Font ft = new Font("Arial", (float)13);
+            Font ft = new Font("Arial", 13);
             LocLabel.Text = "Port:";
             LocLabel.Font = ft;
             LocLabel.Location = new Point(20, 20);
