@@ -903,10 +903,10 @@ namespace EPMonForVOSv201
                     // 温度プログラムコントロール開始
                     else
                     {
+                        myTempPrgForm.Init_View();
                         if (myTempPrg.Event_Run(myTempPrgForm, myLanguage))
                         {
                             msg = myLanguage.Get_label(Language.Tag.CommandTempRun);
-                            myTempPrgForm.Init_View();
                             myTempPrgForm.BtnPause.Set_Act(myTempPrg.myPause);
                             myTempPrgForm.Show();
                         }
@@ -1008,10 +1008,10 @@ namespace EPMonForVOSv201
                         // 真空プログラムコントロール開始
                         else
                         {
+                            myVcumPrgForm.Init_View();
                             if (myVcumPrg.Event_Run(myVcumPrgForm, myLanguage))
                             {
                                 msg = myLanguage.Get_label(Language.Tag.CommandVcumRun);
-                                myVcumPrgForm.Init_View();
                                 myVcumPrgForm.Show();
                             }
                                 

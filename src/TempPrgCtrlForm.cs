@@ -66,7 +66,7 @@ namespace EPMonForVOSv201
             myLoopBox.BackColor = Color.White;
             myParam.myStep = 0;
             myParam.LoopCnt = 0;
-            myView.CurrentCell = myView[0, 0];
+            if (myParam.LineCnt > 0) myView.CurrentCell = myView[0, 0];
             myLoopBox.Text = (1).ToString() + " / " + myParam.Loop;
             myLoopBox.ReadOnly = true;
             this.Controls.Add(myLoopBox);

@@ -231,6 +231,9 @@ namespace EPMonForVOSv201
         // Call by Main.Run
         public bool Event_Run(TempPrgCtrlForm myForm, Language myLang)
         {
+            if (myParam.LineCnt < 1)
+                return false;
+
             if (myStatus != Stat.Stop)
                 return false;
 

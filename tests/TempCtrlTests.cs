@@ -109,6 +109,27 @@ namespace EPMonForVOSv201
         }
 
         [Fact]
+        public void Program_without_steps_starts_and_does_not_run_and_a_real_program_loaded_after_it_runs()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "text.csv");
+                File.WriteAllLines(file, new[] { "plain", "text" });
+                File.WriteAllLines(Path.Combine(env.Dir, "EPMon_VOS.ini"), new[] { "TempProgram=true", "TempFile=" + file });
+                env.Start();
+                env.Connected();
+                env.CtrlBtn(0, 0).myBtn.PerformClick();
+                Assert.Empty(env.Sent());
+                Assert.False(env.Get<TempPrgCtrlMode>("myTempPrg").Active);
+
+                File.WriteAllLines(file, new[] { "45.0,1,Temp", "60.0,1,Time", "2" });
+                env.Get<TempPrgCtrlParam>("myPtcParam").Read_File(file);
+                env.CtrlBtn(0, 0).myBtn.PerformClick();
+                Assert.Equal(new[] { "ETMP:1:4500" }, env.Sent());
+            }
+        }
+
+        [Fact]
         public void Program_pause_stops_the_clock_and_stop_sends_ETMP_0()
         {
             using (TestEnv env = new TestEnv())

@@ -124,6 +124,29 @@ namespace EPMonForVOSv201
         }
 
         [Fact]
+        public void Program_without_steps_does_not_run_and_a_real_program_loaded_after_it_runs()
+        {
+            using (TestEnv env = new TestEnv())
+            {
+                string file = Path.Combine(env.Dir, "text.csv");
+                File.WriteAllLines(file, new[] { "plain", "text" });
+                File.WriteAllLines(Path.Combine(env.Dir, "EPMon_VOS.ini"), new[] { "VcumProgram=true", "VcumFile=" + file });
+                env.Start();
+                env.Connected();
+                VcumPrgCtrlMode mode = env.Get<VcumPrgCtrlMode>("myVcumPrg");
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Assert.False(mode.Active);
+
+                File.WriteAllLines(file, new[] { "50,300,1", "40,200,1" });
+                env.Get<VcumPrgCtrlParam>("myPvcParam").Read_File(file);
+                env.CtrlBtn(1, 0).myBtn.PerformClick();
+                Set_PV(env, "50.0", "1013", "");
+                env.Tick(mode);
+                Assert.Equal(new[] { "EVCM:1:3000:60" }, env.Sent());
+            }
+        }
+
+        [Fact]
         public void Program_pause_restart_and_stop()
         {
             using (TestEnv env = TestEnv.Start_Program("myPvcParam", new[] { "--,300,1" }, init => init.VcumProgram = "true"))
